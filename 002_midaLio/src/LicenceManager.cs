@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Linq;
 using Crestron.SimplSharp;
-using Crestron.SimplSharp.CrestronIO;
 using Crestron.SimplSharp.Net.Https;
 using Crestron.SimplSharp.Net.Http;
 using Crestron.SimplSharp.Cryptography;

@@ -1,0 +1,11 @@
+namespace midaLio
+{
+    internal enum LicenceStatus
+    {
+        NoLicence,
+        LicenceValid,
+        TrialMode,
+        LicenceExpired,
+        LicenceRevoked
+    }
+}
