@@ -3,7 +3,6 @@ using System.Text;
 using System.Linq;
 using Crestron.SimplSharp;
 using Crestron.SimplSharp.Net.Https;
-using Crestron.SimplSharp.Net.Http;
 using Crestron.SimplSharp.Cryptography;
 using Newtonsoft.Json;
 

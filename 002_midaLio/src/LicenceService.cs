@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using Crestron.SimplSharp;
 using Crestron.SimplSharp.Net.Https;
-using Crestron.SimplSharp.Net.Http;
 using Newtonsoft.Json;
 
 namespace midaLio

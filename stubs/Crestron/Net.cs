@@ -1,10 +1,10 @@
-// Stand-in for Crestron's SIMPL# SDK (Crestron.SimplSharp.Net.Https and .Net.Http): the HTTPS client
+// Stand-in for Crestron's SIMPL# SDK (Crestron.SimplSharp.Net.Https): the HTTPS client
 // that the project calls, making the real request with HttpClient. Not Crestron's code.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 
-namespace Crestron.SimplSharp.Net.Http
+namespace Crestron.SimplSharp.Net.Https
 {
     public class UrlParser
     {
@@ -15,11 +15,6 @@ namespace Crestron.SimplSharp.Net.Http
 
         public Uri Uri { get; private set; }
     }
-}
-
-namespace Crestron.SimplSharp.Net.Https
-{
-    using Crestron.SimplSharp.Net.Http;
 
     public enum RequestType
     {

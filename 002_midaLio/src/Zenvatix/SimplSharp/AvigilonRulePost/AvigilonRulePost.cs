@@ -1,7 +1,6 @@
 using System;
 using Crestron.SimplSharp;
 using Crestron.SimplSharp.Net.Https;
-using Crestron.SimplSharp.Net.Http;
 using midaLio;
 
 namespace Zenvatix.SimplSharp.AvigilonRulePost
