@@ -20,7 +20,7 @@ namespace Zenvatix.SimplSharp.AvigilonRulePost
             set => _requestStatusUpdate = value;
         }
 
-        private LicenceManager _common;
+        private LicenceManager _licenceManager;
 
         public AvigilonRulePost()
         {
@@ -30,7 +30,7 @@ namespace Zenvatix.SimplSharp.AvigilonRulePost
             config.SetSuffix("PRODUCT_KEY_PLACEHOLDER");
             config.SetDebugEnabled(false);
             config.SetUseTimeCheck(true);
-            _common = new LicenceManager(config);
+            _licenceManager = new LicenceManager(config);
         }
 
         public void SetUrl(SimplSharpString url)
@@ -50,7 +50,7 @@ namespace Zenvatix.SimplSharp.AvigilonRulePost
 
         public void TriggerRule(ushort active)
         {
-            if (!_common.IsLicenceValid())
+            if (!_licenceManager.IsLicenceValid())
             {
                 Log.LogError(@"AvigilonRulePost", @"HttpsRequest", @"Cannot execute rule - licence is invalid");
                 PushStatus(0);
@@ -81,8 +81,7 @@ namespace Zenvatix.SimplSharp.AvigilonRulePost
 
                     if (response.Code == 200)
                     {
-                        String receiveString = response.ContentString;
-                        Log.WriteDebugIf(_debugEnabled, "AvigilonRulePost", "HttpsRequest", "Received (200) = " + receiveString);
+                        Log.WriteDebugIf(_debugEnabled, "AvigilonRulePost", "HttpsRequest", "Received (200) = " + response.ContentString);
                     }
                     else
                     {
