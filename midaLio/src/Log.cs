@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using Crestron.SimplSharp;
 
 namespace midaLio
